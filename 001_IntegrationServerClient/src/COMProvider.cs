@@ -51,7 +51,7 @@ namespace IntegrationServerClient
         {
             object outp = null;
             bool retc;
-            retc = LA.ExecuteTransaction(TransactionName, XMLInput, ref outp);
+            retc = LA.ExecuteTransaction(TransactionName, XMLInput, out outp);
             // outp is read only on success; on failure the out value is null.
             if (retc == true) XMLOutPut = outp.ToString();
             else XMLOutPut = null;
