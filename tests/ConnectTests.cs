@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using IntegrationServerClient;
 using Xunit;
 
@@ -8,12 +7,16 @@ public class ConnectTests
     [Fact]
     public void InitSocketToAPortWithNoServerGivesFalse()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
         using (var wrapper = new ISWrapper())
-            Assert.False(wrapper.InitSocket("127.0.0.1", port));
+            Assert.False(wrapper.InitSocket("127.0.0.1", StandIn.FreePort()));
+    }
+
+    [Fact]
+    public void InitSOAPWithNoServerFailsOnTheFirstCall()
+    {
+        var wrapper = new ISWrapper();
+        Assert.True(wrapper.InitSOAP("http://127.0.0.1:" + StandIn.FreePort() + "/soap/"));
+        Assert.Throws<WebException>(() => wrapper.State());
     }
 
     [Fact]
@@ -21,5 +24,14 @@ public class ConnectTests
     {
         using (var wrapper = new ISWrapper())
             Assert.False(wrapper.InitCOM("localhost"));
+    }
+
+    [Theory, InlineData("socket"), InlineData("soap")]
+    public void DisposeReleasesTheProviderOnce(string transport)
+    {
+        var wrapper = StandIn.Connect(transport);
+        wrapper.Dispose();
+        wrapper.Dispose();
+        Assert.Throws<System.NullReferenceException>(() => wrapper.State());
     }
 }

@@ -223,7 +223,7 @@ namespace IntegrationServerClient
             if (!UserProvider.ExecuteTransaction(TransactionName, xmlinput, out xmloutput))
             {
                 // On a failed call the message comes from the provider, not from the reply XML.
-                Msg = UserProvider.GetLastError();
+                Msg = GetLastErrorFromXML(UserProvider.GetLastError());
                 return false;
             }
             // A value that fails to parse throws out of this method; only a count mismatch reaches
