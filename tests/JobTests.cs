@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Reflection;
+using System.Threading;
 using IntegrationServerClient;
 using Xunit;
 
@@ -62,6 +64,11 @@ public class JobTests
             Assert.Equal(new object[] { 121f, false }, outputs);
             Assert.True(wrapper.ExecuteTransaction("Greet", new object[] { "A&B <x>" }, out outputs, out msg));
             Assert.Equal(new object[] { "Hello, A&B <x>", 7 }, outputs);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try { Assert.True(wrapper.ExecuteTransaction("Interest", new object[] { 1.25f, 100, 1, true }, out outputs, out msg)); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Equal(new object[] { 2.5f, true }, outputs);
         }
     }
 

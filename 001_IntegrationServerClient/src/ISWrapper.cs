@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 
@@ -282,9 +283,8 @@ namespace IntegrationServerClient
             for (i = 0; i < AAvailableList.Count; i++)
             {
                 XmlElement x = (XmlElement)AAvailableList.Item(i);
-                // InnerXml keeps markup and entity escapes, so a name sent as "A&amp;B" comes back
-                // written that way, not as "A&B".
-                List[i] = (string)x.InnerXml;
+                // InnerText undoes entity escapes, so a name sent as "A&amp;B" comes back as "A&B".
+                List[i] = (string)x.InnerText;
             }
             return Count;
         }
@@ -384,7 +384,7 @@ namespace IntegrationServerClient
             string[] Names;
             int[] Rows,Cols;
             int Count;           
-            Object[] Row_1d;
+            Array Row_1d;
             Object[,] Row_2d;
 
             string xmlreq = UserProvider.TransactionMetaData(TransactionName);
@@ -423,19 +423,19 @@ namespace IntegrationServerClient
                 switch (((Cols[Index] == 0) ? 0 : 1) + ((Rows[Index] == 0) ? 0 : 1))
                 {
                     case 0:
-                        // ToString uses the current culture, so a float such as 1.5 may be written
-                        // as "1,5".
-                        InputValue.InnerText = InputValues[Index].ToString();
+                        // Numbers are written in the invariant culture, so a float such as 1.5 is
+                        // always "1.5".
+                        InputValue.InnerText = Convert.ToString(InputValues[Index], CultureInfo.InvariantCulture);
                         break;
                     case 1:
                         {
-                            // The value must be an object[] or an array of a reference type with
-                            // at least Rows entries. An int[] fails this cast.
-                            Row_1d = (Object[])InputValues[Index];
+                            // The value must be an array, such as object[] or int[], with at least
+                            // Rows entries.
+                            Row_1d = (Array)InputValues[Index];
                             for (var = 0; var < Rows[Index]; var++)
                             {
                                 subinput = xDoc.CreateNode(XmlNodeType.Element, "Row", "");
-                                subinput.InnerText = Row_1d[var].ToString();
+                                subinput.InnerText = Convert.ToString(Row_1d.GetValue(var), CultureInfo.InvariantCulture);
                                 InputValue.AppendChild(subinput);
                             }
                         }
@@ -451,7 +451,7 @@ namespace IntegrationServerClient
                             for (ij = 0; ij < Cols[Index]; ij++)
                             {
                                 subinput2 = xDoc.CreateNode(XmlNodeType.Element, "Col", "");
-                                subinput2.InnerText = Row_2d[var, ij].ToString();
+                                subinput2.InnerText = Convert.ToString(Row_2d[var, ij], CultureInfo.InvariantCulture);
                                 subinput.AppendChild(subinput2);
                             }
                         }
@@ -516,7 +516,7 @@ namespace IntegrationServerClient
                         OutPutValues[i] = Int32.Parse(param.InnerText);
                         break;
                     case DataTypes.IS_FLOAT:
-                        OutPutValues[i] = Single.Parse(param.InnerText);
+                        OutPutValues[i] = Single.Parse(param.InnerText, CultureInfo.InvariantCulture);
                         break;
                     case DataTypes.IS_STRING:
                         OutPutValues[i] = param.InnerText;
@@ -545,7 +545,7 @@ namespace IntegrationServerClient
                                         Row_1d[j] = Int32.Parse(param.InnerText);
                                     break;
                                 case DataTypes.IS_FLOAT_ARRAY:
-                                    Row_1d[j] = Single.Parse(param.InnerText);
+                                    Row_1d[j] = Single.Parse(param.InnerText, CultureInfo.InvariantCulture);
                                     break;
                                 case DataTypes.IS_STRING_ARRAY:
                                     Row_1d[j] = param.InnerText;
