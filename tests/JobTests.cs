@@ -1,6 +1,10 @@
 using System.Globalization;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using IntegrationServerClient;
 using Xunit;
 
@@ -70,6 +74,32 @@ public class JobTests
             finally { Thread.CurrentThread.CurrentCulture = culture; }
             Assert.Equal(new object[] { 2.5f, true }, outputs);
         }
+    }
+
+    [Fact]
+    public void ASocketReplyInShortPiecesIsReadWhole()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var server = Task.Run(() =>
+        {
+            using (var client = listener.AcceptTcpClient())
+            {
+                var stream = client.GetStream();
+                stream.Read(new byte[1000], 0, 1000);
+                byte[] reply = Encoding.ASCII.GetBytes("<Response><State Name=\"Ready\" Application=\"Accounts\"/></Response>");
+                stream.Write(reply, 0, 20);
+                Thread.Sleep(200);
+                stream.Write(reply, 20, reply.Length - 20);
+            }
+        });
+        using (var wrapper = new ISWrapper())
+        {
+            Assert.True(wrapper.InitSocket("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port));
+            Assert.Equal("Accounts", wrapper.Application());
+        }
+        server.Wait();
+        listener.Stop();
     }
 
     [Theory, InlineData("socket"), InlineData("soap")]

@@ -38,8 +38,8 @@ namespace IntegrationServerClient
             // names fetches again on each switch.
             if (LastTransaction != TransactionName)
             {
-                LastTransaction = TransactionName;
                 LastMetaData = LA.GetTransactionMetaData(TransactionName);
+                LastTransaction = TransactionName;
             }
             return LastMetaData;
         }

@@ -26,7 +26,9 @@ namespace IntegrationServerClient
 
 			//Open the Socket
 			s=new Socket(AddressFamily.InterNetwork , SocketType.Stream, ProtocolType.Tcp);
-			s.Connect(endPoint );	
+			// A failed connect closes the socket before the exception goes on.
+			try { s.Connect(endPoint ); }
+			catch { s.Close(); throw; }
 
 			//Check if Socked Opened
 			m_IsConnected = IsConnected = s.Connected;
@@ -65,12 +67,11 @@ namespace IntegrationServerClient
 				if (RecvCount==0)
 					return (int)Error.LOST_CONNECTION;
 				retCount+=RecvCount;
-				// A read shorter than 200 bytes is taken as the end of the reply, even if the
-				// closing tag has not arrived yet.
-				if (RecvCount<200)
-					break;
-				// Copies the last 15 received bytes so the loop test can look for the closing tag;
-				// a read of 200 bytes or more that ends the reply still needs this tail to stop.
+				// Reads go on, however short, until the closing tag has arrived; fewer than 15
+				// bytes can't hold it yet.
+				if (retCount<15)
+					continue;
+				// Copies the last 15 received bytes so the loop test can look for the closing tag.
 				Array.Copy(Recv,retCount-15,EndResponseByte,0,EndResponseByte.Length);
 			}
 			while (Encoding.GetString(EndResponseByte).IndexOf("</Response>")==-1);
@@ -177,10 +178,6 @@ namespace IntegrationServerClient
 			// again sends no request.
 			if (LastTransaction!=TransactionName)
 			{
-				// The name is stored before the request, so if the send fails the next call with
-				// this name returns the old cached metadata.
-				LastTransaction=TransactionName;
-			
 				//Create Request
 				Doc.LoadXml("<Request/>");			
 				string ToReceive;
@@ -195,6 +192,9 @@ namespace IntegrationServerClient
 				Doc.LoadXml(ToReceive);
 				Element=Doc.DocumentElement;
 				LastMetaData=Element.SelectSingleNode("Transaction").OuterXml;
+				// The name is stored only once its metadata has arrived, so a failed request is
+				// sent again on the next call.
+				LastTransaction=TransactionName;
 			}
 
 			return LastMetaData;			
@@ -287,9 +287,9 @@ namespace IntegrationServerClient
 		{
 			//Terminate SOcket
 			s.Close();
-			// After this, every method that uses the socket would fail, because the connected flag
-			// is not cleared.
+			// Clearing the connected flag makes later calls return "" or false.
 			s=null;
+			m_IsConnected=false;
 		}
 
 		
