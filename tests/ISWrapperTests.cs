@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using IntegrationServerClient;
 using Xunit;
 
-public class JobTests
+public class ISWrapperTests
 {
     [Theory, InlineData("socket"), InlineData("soap")]
     public void SelectingAnApplicationShowsInStateAndApplication(string transport)
