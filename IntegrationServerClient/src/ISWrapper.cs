@@ -277,14 +277,14 @@ namespace IntegrationServerClient
             xDoc.XmlResolver = null;
             xDoc.LoadXml(XMLstring);
             XmlElement root = xDoc.DocumentElement;
-            System.Xml.XmlNodeList AAvailableList = root.GetElementsByTagName("Application");
-            Count = AAvailableList.Count;
+            System.Xml.XmlNodeList ApplicationList = root.GetElementsByTagName("Application");
+            Count = ApplicationList.Count;
             List = new string[Count];
-            for (i = 0; i < AAvailableList.Count; i++)
+            for (i = 0; i < ApplicationList.Count; i++)
             {
-                XmlElement x = (XmlElement)AAvailableList.Item(i);
+                XmlElement x = (XmlElement)ApplicationList.Item(i);
                 // InnerText undoes entity escapes, so a name sent as "A&amp;B" comes back as "A&B".
-                List[i] = (string)x.InnerText;
+                List[i] = x.InnerText;
             }
             return Count;
         }
