@@ -69,10 +69,10 @@ namespace IntegrationServerClient
 				retCount+=RecvCount;
 				// Reads go on, however short, until the closing tag has arrived; fewer than 15
 				// bytes can't hold it yet.
-				if (retCount<15)
+				if (retCount<EndResponseByte.Length)
 					continue;
 				// Copies the last 15 received bytes so the loop test can look for the closing tag.
-				Array.Copy(Recv,retCount-15,EndResponseByte,0,EndResponseByte.Length);
+				Array.Copy(Recv,retCount-EndResponseByte.Length,EndResponseByte,0,EndResponseByte.Length);
 			}
 			while (Encoding.GetString(EndResponseByte).IndexOf("</Response>")==-1);
 
@@ -243,10 +243,10 @@ namespace IntegrationServerClient
 			Doc.LoadXml("<Request/>");
 			Element=Doc.DocumentElement;				
 			Element.SetAttribute("Procedure","ExecuteTransaction");
-			XmlNode TransactionName1=Doc.CreateNode(XmlNodeType.Element,"Transaction","");						
-			TransactionName1=Element.AppendChild(TransactionName1);
-			XmlNode TransactionName2=Doc.CreateTextNode(TransactionName);
-			TransactionName1.AppendChild(TransactionName2);
+			XmlNode TransactionElement=Doc.CreateNode(XmlNodeType.Element,"Transaction","");						
+			TransactionElement=Element.AppendChild(TransactionElement);
+			XmlNode TransactionText=Doc.CreateTextNode(TransactionName);
+			TransactionElement.AppendChild(TransactionText);
 			
 						
 			// The kept input root is placed inside the request after the Transaction element.
