@@ -37,7 +37,7 @@ public class SoapBroker : System.Web.Services.Protocols.SoapHttpClientProtocol {
     }
     
     /// <summary>
-    /// Executes the transaction result.
+    /// Gets the result of a transaction started by ExecuteTransactionAsync.
     /// </summary>
     /// <returns></returns>
     [System.Web.Services.Protocols.SoapRpcMethodAttribute("http://tempuri.org/action/SoapBroker.ExecuteTransactionResult", RequestNamespace="http://tempuri.org/message/", ResponseNamespace="http://tempuri.org/message/")]
@@ -51,10 +51,10 @@ public class SoapBroker : System.Web.Services.Protocols.SoapHttpClientProtocol {
     }
    
     /// <summary>
-    /// Executes the transaction async.
+    /// Starts the transaction without waiting for its result.
     /// </summary>
-    /// <param name="name">The name.</param>
-    /// <param name="input">The input.</param>
+    /// <param name="Name">The name.</param>
+    /// <param name="Input">The input.</param>
     /// <returns></returns>
     [System.Web.Services.Protocols.SoapRpcMethodAttribute("http://tempuri.org/action/SoapBroker.ExecuteTransactionAsync", RequestNamespace="http://tempuri.org/message/", ResponseNamespace="http://tempuri.org/message/")]
     [return: System.Xml.Serialization.SoapElementAttribute("Result")]
@@ -71,7 +71,7 @@ public class SoapBroker : System.Web.Services.Protocols.SoapHttpClientProtocol {
     /// <summary>
     /// Sets the application.
     /// </summary>
-    /// <param name="name">The name.</param>
+    /// <param name="Name">The name.</param>
     /// <returns></returns>
     [System.Web.Services.Protocols.SoapRpcMethodAttribute("http://tempuri.org/action/SoapBroker.SetApplication", RequestNamespace="http://tempuri.org/message/", ResponseNamespace="http://tempuri.org/message/")]
     [return: System.Xml.Serialization.SoapElementAttribute("Result")]
@@ -84,7 +84,7 @@ public class SoapBroker : System.Web.Services.Protocols.SoapHttpClientProtocol {
     }
    
     /// <summary>
-    /// Availables the applications.
+    /// Gets the available applications.
     /// </summary>
     /// <returns></returns>
     [System.Web.Services.Protocols.SoapRpcMethodAttribute("http://tempuri.org/action/SoapBroker.AvailableApplications", RequestNamespace="http://tempuri.org/message/", ResponseNamespace="http://tempuri.org/message/")]
@@ -123,8 +123,8 @@ public class SoapBroker : System.Web.Services.Protocols.SoapHttpClientProtocol {
     /// <summary>
     /// Executes the transaction.
     /// </summary>
-    /// <param name="name">The name.</param>
-    /// <param name="input">The input.</param>
+    /// <param name="Name">The name.</param>
+    /// <param name="Input">The input.</param>
     /// <returns></returns>
     [System.Web.Services.Protocols.SoapRpcMethodAttribute("http://tempuri.org/action/SoapBroker.ExecuteTransaction", RequestNamespace="http://tempuri.org/message/", ResponseNamespace="http://tempuri.org/message/")]
     [return: System.Xml.Serialization.SoapElementAttribute("Result")]
@@ -142,7 +142,7 @@ public class SoapBroker : System.Web.Services.Protocols.SoapHttpClientProtocol {
     /// <summary>
     /// Gets the transaction meta data.
     /// </summary>
-    /// <param name="name">The name.</param>
+    /// <param name="Name">The name.</param>
     /// <returns></returns>
     [System.Web.Services.Protocols.SoapRpcMethodAttribute("http://tempuri.org/action/SoapBroker.GetTransactionMetaData", RequestNamespace="http://tempuri.org/message/", ResponseNamespace="http://tempuri.org/message/")]
     [return: System.Xml.Serialization.SoapElementAttribute("Result")]
@@ -156,7 +156,7 @@ public class SoapBroker : System.Web.Services.Protocols.SoapHttpClientProtocol {
     }
   
     /// <summary>
-    /// Transactionses the available.
+    /// Gets the available transactions.
     /// </summary>
     /// <returns></returns>
     [System.Web.Services.Protocols.SoapRpcMethodAttribute("http://tempuri.org/action/SoapBroker.TransactionsAvailable", RequestNamespace="http://tempuri.org/message/", ResponseNamespace="http://tempuri.org/message/")]
@@ -169,7 +169,7 @@ public class SoapBroker : System.Web.Services.Protocols.SoapHttpClientProtocol {
     }
    
     /// <summary>
-    /// States the name.
+    /// Gets the state name.
     /// </summary>
     /// <returns></returns>
     [System.Web.Services.Protocols.SoapRpcMethodAttribute("http://tempuri.org/action/SoapBroker.StateName", RequestNamespace="http://tempuri.org/message/", ResponseNamespace="http://tempuri.org/message/")]
