@@ -482,11 +482,11 @@ namespace IntegrationServerClient
             DataTypes[] Types;
             string[] Names;
             int[] Rows, Cols;           
-            int Count = Parameters.Count;
-            XmlNodeList XMLRows, XMLParamList;
+            int Count;
+            XmlNodeList XMLRows;
             XMLMetaData = UserProvider.TransactionMetaData(TransactionName);
-            // This overwrites the count taken from the reply. A metadata failure gives -1, which
-            // never equals a node count, so it also returns false.
+            // A metadata failure gives -1, which never equals a node count, so it also returns
+            // false.
             Count = TransactionMetaDataFromXML(XMLMetaData, false, out Names, out Indexes, out Types, out Rows, out Cols);
        
             if (Count != Parameters.Count)
